@@ -1,0 +1,138 @@
+// Stand-in for the Unity engine: plain box physics (bodies, colliders, contacts, triggers, overlap tests, layers).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine {
+    public enum ForceMode { Impulse }
+
+    [Flags]
+    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8 }
+
+    public class Rigidbody : Component {
+        internal Vector3 impulse = Vector3.zero;
+        public Vector3 velocity = Vector3.zero;
+        public RigidbodyConstraints constraints;
+        public void AddForce(Vector3 force, ForceMode mode) => impulse += force;
+    }
+
+    public class Collider : Component {
+        public bool enabled = true;
+        public bool isTrigger;
+    }
+
+    public class BoxCollider : Collider { }
+
+    public class CapsuleCollider : Collider { }
+
+    public struct ContactPoint {
+        public Vector3 normal;
+    }
+
+    public class Collision {
+        internal ContactPoint contact;
+        public Collider collider { get; internal set; }
+        public GameObject gameObject => collider.gameObject;
+        public ContactPoint GetContact(int index) => contact;
+    }
+
+    public static class LayerMask {
+        static readonly Dictionary<string, int> layers = new Dictionary<string, int> { ["Default"] = 0 };
+        public static int NameToLayer(string layerName) {
+            if (!layers.TryGetValue(layerName, out int layer)) layers[layerName] = layer = 7 + layers.Count;
+            return layer;
+        }
+    }
+
+    public static class Physics {
+        static Dictionary<(Collider, Collider), Vector3> touching = new Dictionary<(Collider, Collider), Vector3>();
+
+        public static bool CheckBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents).Length > 0;
+        public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask) =>
+            OverlapBox(center, halfExtents).Any(c => (layerMask & (1 << c.gameObject.layer)) != 0);
+
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) =>
+            Colliders().Where(c => Crossing(Overlap(center, halfExtents, c.transform.position, Half(c)))).ToArray();
+
+        internal static void Clear() => touching.Clear();
+
+        static List<Collider> Colliders() => Engine.Live().SelectMany(g => g.Components.OfType<Collider>()).Where(c => c.enabled).ToList();
+
+        static Rigidbody Body(Collider c) => c.gameObject.GetComponent<Rigidbody>();
+
+        static Vector3 Half(Collider c) {
+            Vector3 s = c.transform.lossyScale;
+            return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)) / 2f;
+        }
+
+        static Vector3 Overlap(Vector3 a, Vector3 ha, Vector3 b, Vector3 hb) =>
+            new Vector3(ha.x + hb.x - Math.Abs(a.x - b.x), ha.y + hb.y - Math.Abs(a.y - b.y), ha.z + hb.z - Math.Abs(a.z - b.z));
+
+        static bool Crossing(Vector3 o) => o.x > 0 && o.y > 0 && o.z > 0;
+
+        // One step: impulses, motion, contacts and push-out, then the messages.
+        internal static void Step(float dt) {
+            List<Rigidbody> bodies = Engine.Live().Select(g => g.GetComponent<Rigidbody>()).Where(b => b != null).ToList();
+            Dictionary<Rigidbody, Vector3> target = new Dictionary<Rigidbody, Vector3>();
+            foreach (Rigidbody b in bodies) {
+                b.velocity += b.impulse;
+                b.impulse = Vector3.zero;
+                target[b] = b.transform.position + b.velocity * dt;
+            }
+            List<Collider> colliders = Colliders();
+            Dictionary<Collider, Vector3> centre = colliders.ToDictionary(c => c, c => Body(c) is Rigidbody b && target.ContainsKey(b) ? target[b] : c.transform.position);
+            Dictionary<(Collider, Collider), Vector3> now = new Dictionary<(Collider, Collider), Vector3>();
+            Dictionary<Rigidbody, Vector3> push = new Dictionary<Rigidbody, Vector3>();
+            for (int i = 0; i < colliders.Count; i++) {
+                for (int j = i + 1; j < colliders.Count; j++) {
+                    Collider a = colliders[i], b = colliders[j];
+                    Rigidbody ba = Body(a), bb = Body(b);
+                    if (a.gameObject == b.gameObject || (ba == null && bb == null)) continue;
+                    Vector3 d = centre[a] - centre[b], o = Overlap(centre[a], Half(a), centre[b], Half(b));
+                    bool x = o.x <= o.y;
+                    Vector3 normal = x ? new Vector3(d.x >= 0 ? 1 : -1, 0, 0) : new Vector3(0, d.y >= 0 ? 1 : -1, 0);
+                    if (a.isTrigger || b.isTrigger) {
+                        if (Crossing(o)) now[(a, b)] = Vector3.zero;
+                        continue;
+                    }
+                    if (o.x < -0.01f || o.y < -0.01f || o.z < -0.01f) continue;
+                    now[(a, b)] = normal;
+                    if (!Crossing(o)) continue;
+                    float depth = x ? o.x : o.y, share = ba != null && bb != null ? 0.5f : 1f;
+                    if (ba != null) push[ba] = (push.TryGetValue(ba, out Vector3 p) ? p : Vector3.zero) + normal * depth * share;
+                    if (bb != null) push[bb] = (push.TryGetValue(bb, out Vector3 q) ? q : Vector3.zero) - normal * depth * share;
+                }
+            }
+            foreach (Rigidbody b in bodies.OrderBy(b => Depth(b.transform))) {
+                Vector3 to = target[b] + (push.TryGetValue(b, out Vector3 p) ? p : Vector3.zero), from = b.transform.position;
+                if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionX)) to.x = from.x;
+                if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionY)) to.y = from.y;
+                if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionZ)) to.z = from.z;
+                if (to.x != from.x || to.y != from.y || to.z != from.z) b.transform.position = to;
+            }
+            Dictionary<(Collider, Collider), Vector3> before = touching;
+            touching = now;
+            foreach (KeyValuePair<(Collider, Collider), Vector3> pair in now) {
+                Tell(pair.Key, pair.Value, before.ContainsKey(pair.Key) ? "Stay" : "Enter");
+            }
+            foreach (KeyValuePair<(Collider, Collider), Vector3> pair in before) {
+                if (!now.ContainsKey(pair.Key) && !pair.Key.Item1.IsGone && !pair.Key.Item2.IsGone) Tell(pair.Key, pair.Value, "Exit");
+            }
+        }
+
+        static int Depth(Transform t) => t.parent == null ? 0 : 1 + Depth(t.parent);
+
+        static void Tell((Collider a, Collider b) pair, Vector3 normal, string phase) {
+            bool trigger = pair.a.isTrigger || pair.b.isTrigger;
+            Deliver(pair.a, pair.b, normal, trigger, phase);
+            Deliver(pair.b, pair.a, -normal, trigger, phase);
+        }
+
+        static void Deliver(Collider self, Collider other, Vector3 normal, bool trigger, string phase) {
+            object argument = trigger ? (object)other : new Collision { collider = other, contact = new ContactPoint { normal = normal } };
+            foreach (MonoBehaviour b in self.gameObject.Components.OfType<MonoBehaviour>().ToList()) {
+                if (!b.IsGone) Engine.Send(b, (trigger ? "OnTrigger" : "OnCollision") + phase, argument);
+            }
+        }
+    }
+}
