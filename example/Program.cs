@@ -30,7 +30,7 @@ public static class Program {
                 Run(frames);
             } else if (keys.TryGetValue(words[0], out KeyCode key)) {
                 Engine.Hold(key);
-                Run(words[0].Length > 2 ? frames : 1);
+                Run(key.ToString().EndsWith("Arrow") ? frames : 1);
                 Engine.Release(key);
             } else {
                 Console.WriteLine("unknown command: " + line.Trim());
@@ -62,6 +62,7 @@ public static class Program {
         return $"[{SceneManager.GetActiveScene().name} t={Time.time:0.00}]"
             + (player == null ? " player gone" : $" player {At(player.transform.position)} {Player.direction} hp {health.hp:0.#}/{health.max_hp:0.#}")
             + $" | rupees {Counter("Rupees")} keys {Counter("Keys")} bombs {Counter("Bombs")} | hearts {heartList} | B {icon}"
+            + $" | hud x {GameObject.Find("/Canvas/ScorePanel")?.GetComponent<RectTransform>().anchoredPosition.x:0.#}"
             + $" | map {(Shown("/Canvas/ScorePanel/Map") ? "on" : "off")} compass {(Shown("/Canvas/ScorePanel/BossLocation") ? "on" : "off")}"
             + $" | text {(text ? "\"" + text.GetComponent<Text>().text + "\"" : "off")} | camera {At(Camera.main.transform.position)}"
             + $" | enemies: {(enemies == "" ? "none" : enemies)}";

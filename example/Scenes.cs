@@ -17,20 +17,20 @@ public static class Scenes {
         Prefabs p = Common(20, 58.5f, 23.5f, 61);
 
         // A: the first room, with the items, a bombable wall and the stairs to the hidden room.
-        Room(23.5f, 61, "NE");
+        Room(23.5f, 61, "NEW");
         string[] items = { "rupee", "rupee", "rupee", "key", "", "", "bomb", "boomerang", "heart", "heart_container" };
         for (int i = 0; i < items.Length; i++) {
             if (items[i] != "") Pickup(Make(items[i], 19 + i, 61.5f), items[i]);
         }
         Pickup(Make("map", 26, 57.5f), "map");
         Pickup(Make("compass", 27, 57.5f), "compass");
-        GameObject cracked = Wall(17, 57.5f, 1, 1);
+        GameObject cracked = Wall(17, 59.5f, 1, 1);
         cracked.name = "CrackedWall";
         cracked.Add<IsBombable>(b => { b.doorPieces.Add(cracked); b.doorSprites.Add(new Sprite("opening")); });
-        Wall(15, 57.5f, 1, 1);
-        Wall(16, 56.5f, 1, 1);
+        Wall(15, 59.5f, 1, 1);
         Wall(16, 58.5f, 1, 1);
-        Pickup(Make("rupee", 16, 57.5f), "rupee");
+        Wall(16, 60.5f, 1, 1);
+        Pickup(Make("rupee", 16, 59.5f), "rupee");
         Make("Stairs", 29, 62.5f).Box(true).Add<RoomTransition>(t => { t.fadeScreen = true; t.transitionSound = Clip("stairs"); });
 
         // The hidden room that the stairs lead to, with the bow.

@@ -142,19 +142,19 @@ public class Inventory : MonoBehaviour {
     public void AddWeapon(Weapon weapon) {
         
         //Add sub weapon
-        if (!available_weapons.Contains(weapon) && (weapon.tag == "bow" || weapon.tag == "bow_pickup")) {
+        if (!available_weapons.Contains(bow) && (weapon.tag == "bow" || weapon.tag == "bow_pickup")) {
             available_weapons.Add(bow);
             if (available_weapons.Count == 1) {
                 weaponB = (Weapon)available_weapons[currWeapon];
                 GameObject.Find("/Canvas/ScorePanel/B/" + weaponB.name).SetActive(true);
             }
-        } else if (!available_weapons.Contains(weapon) && weapon.tag == "bomb") {
+        } else if (!available_weapons.Contains(bomb) && weapon.tag == "bomb") {
             available_weapons.Add(bomb);
             if (available_weapons.Count == 1) {
                 weaponB = (Weapon)available_weapons[currWeapon];
                 GameObject.Find("/Canvas/ScorePanel/B/" + weaponB.name).SetActive(true);
             }
-        } else if (!available_weapons.Contains(weapon) && weapon.tag == "boomerang") {
+        } else if (!available_weapons.Contains(boomerang) && weapon.tag == "boomerang") {
             available_weapons.Add(boomerang);
             if (available_weapons.Count == 1) {
                 weaponB = (Weapon)available_weapons[currWeapon];

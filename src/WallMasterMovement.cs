@@ -98,7 +98,7 @@ public class WallMasterMovement : EnemyMovement
 
                 collision.gameObject.GetComponent<CapsuleCollider>().enabled = false;
                 collision.gameObject.transform.parent = this.gameObject.transform;
-                collision.gameObject.transform.position = Vector3.zero;
+                collision.gameObject.transform.localPosition = Vector3.zero;
 
                 hasCaughtPlayer = true;
 

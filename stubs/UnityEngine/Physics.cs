@@ -68,7 +68,7 @@ namespace UnityEngine {
         static Vector3 Overlap(Vector3 a, Vector3 ha, Vector3 b, Vector3 hb) =>
             new Vector3(ha.x + hb.x - Math.Abs(a.x - b.x), ha.y + hb.y - Math.Abs(a.y - b.y), ha.z + hb.z - Math.Abs(a.z - b.z));
 
-        static bool Crossing(Vector3 o) => o.x > 0 && o.y > 0 && o.z > 0;
+        static bool Crossing(Vector3 o) => o.x > 1e-4f && o.y > 1e-4f && o.z > 1e-4f;
 
         // One step: impulses, motion, contacts and push-out, then the messages.
         internal static void Step(float dt) {
@@ -80,9 +80,9 @@ namespace UnityEngine {
                 target[b] = b.transform.position + b.velocity * dt;
             }
             List<Collider> colliders = Colliders();
-            Dictionary<Collider, Vector3> centre = colliders.ToDictionary(c => c, c => Body(c) is Rigidbody b && target.ContainsKey(b) ? target[b] : c.transform.position);
+            Dictionary<Collider, Vector3> centre = colliders.ToDictionary(c => c, c => Centre(c, Body(c), target));
             Dictionary<(Collider, Collider), Vector3> now = new Dictionary<(Collider, Collider), Vector3>();
-            Dictionary<Rigidbody, Vector3> push = new Dictionary<Rigidbody, Vector3>();
+            List<(Collider, Collider)> solid = new List<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++) {
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider a = colliders[i], b = colliders[j];
@@ -97,14 +97,22 @@ namespace UnityEngine {
                     }
                     if (o.x < -0.01f || o.y < -0.01f || o.z < -0.01f) continue;
                     now[(a, b)] = normal;
-                    if (!Crossing(o)) continue;
-                    float depth = x ? o.x : o.y, share = ba != null && bb != null ? 0.5f : 1f;
-                    if (ba != null) push[ba] = (push.TryGetValue(ba, out Vector3 p) ? p : Vector3.zero) + normal * depth * share;
-                    if (bb != null) push[bb] = (push.TryGetValue(bb, out Vector3 q) ? q : Vector3.zero) - normal * depth * share;
+                    if (Crossing(o)) solid.Add((a, b));
                 }
             }
+            // Push-out, pair by pair, each from where the pairs before left the bodies.
+            foreach ((Collider a, Collider b) in solid) {
+                Rigidbody ba = Body(a), bb = Body(b);
+                Vector3 pa = Centre(a, ba, target), pb = Centre(b, bb, target), d = pa - pb, o = Overlap(pa, Half(a), pb, Half(b));
+                if (!Crossing(o)) continue;
+                bool x = o.x <= o.y;
+                Vector3 normal = x ? new Vector3(d.x >= 0 ? 1 : -1, 0, 0) : new Vector3(0, d.y >= 0 ? 1 : -1, 0);
+                float depth = x ? o.x : o.y, share = ba != null && bb != null ? 0.5f : 1f;
+                if (ba != null) target[ba] += normal * depth * share;
+                if (bb != null) target[bb] -= normal * depth * share;
+            }
             foreach (Rigidbody b in bodies.OrderBy(b => Depth(b.transform))) {
-                Vector3 to = target[b] + (push.TryGetValue(b, out Vector3 p) ? p : Vector3.zero), from = b.transform.position;
+                Vector3 to = target[b], from = b.transform.position;
                 if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionX)) to.x = from.x;
                 if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionY)) to.y = from.y;
                 if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionZ)) to.z = from.z;
@@ -119,6 +127,9 @@ namespace UnityEngine {
                 if (!now.ContainsKey(pair.Key) && !pair.Key.Item1.IsGone && !pair.Key.Item2.IsGone) Tell(pair.Key, pair.Value, "Exit");
             }
         }
+
+        static Vector3 Centre(Collider c, Rigidbody b, Dictionary<Rigidbody, Vector3> target) =>
+            b != null && target.ContainsKey(b) ? target[b] : c.transform.position;
 
         static int Depth(Transform t) => t.parent == null ? 0 : 1 + Depth(t.parent);
 
