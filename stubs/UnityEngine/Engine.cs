@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: the host's loop (scenes, life, messages, frames, coroutines, clones),
+// physics at the engine's fixed step of 0.02 s,
 // with Time, Input, KeyCode, the yield instructions and SceneManager.
 using System;
 using System.Collections;
@@ -16,7 +17,8 @@ namespace UnityEngine {
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static int holdLife, pendingScene = -1;
         internal static int activeScene = -1, frame;
-        internal static double now;
+        internal static double now, physicsTime;
+        const float FixedStep = 0.02f; // physics runs at the engine's fixed step, as many steps as are due
         internal static float delta;
         internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 
@@ -55,7 +57,7 @@ namespace UnityEngine {
                     Send(b, "Start");
                 }
             }
-            Physics.Step(deltaTime);
+            for (; physicsTime + FixedStep <= now + 1e-9; physicsTime += FixedStep) Physics.Step(FixedStep);
             foreach (MonoBehaviour b in Behaviours()) {
                 if (b.started && b.enabled && !b.IsGone && b.gameObject.activeInHierarchy) Send(b, "Update");
             }
@@ -82,10 +84,12 @@ namespace UnityEngine {
 
         static void LoadNow() {
             foreach (GameObject g in Live(false).Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
+            objects.Clear(); // the builder makes the scene's prefab assets anew
             coroutines.Clear();
             startQueue.Clear();
             destroyQueue.Clear();
             Physics.Clear();
+            physicsTime = now;
             activeScene = pendingScene;
             pendingScene = -1;
             holdLife++;
