@@ -43,7 +43,7 @@ public class Inventory : MonoBehaviour {
     // Rupees           
     //======================================================================
     public void AddRupees(int num_rupees) {
-        if (CheckForMax(rupee_count)) {
+        if (CheckForMax(rupee_count + num_rupees)) {
             rupee_count = MAX_INVENTORY_ITEM;
         } else {
             rupee_count += num_rupees;
@@ -67,7 +67,7 @@ public class Inventory : MonoBehaviour {
     // Keys           
     //======================================================================
     public void AddKeys(int num_keys) {
-        if (CheckForMax(key_count)) {
+        if (CheckForMax(key_count + num_keys)) {
             key_count = MAX_INVENTORY_ITEM;
         } else {
             key_count += num_keys;
@@ -90,7 +90,7 @@ public class Inventory : MonoBehaviour {
     // Bombs           
     //======================================================================
     public void AddBombs(int num_bombs) {
-        if (CheckForMax(bomb_count)) {
+        if (CheckForMax(bomb_count + num_bombs)) {
             bomb_count = MAX_INVENTORY_ITEM;
         } else {
             bomb_count += num_bombs;
