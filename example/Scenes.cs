@@ -66,8 +66,9 @@ public static class Scenes {
         // E: blade traps and a dragon, placed and switched on while the player is in the room.
         Room(55.5f, 61, "W", "Blocks", true);
         List<GameObject> placed = new List<GameObject> {
-            p.BladeTrap(50, 62.5f), p.BladeTrap(61, 56.5f), p.Dragon(59, 59.5f, p.Fireball(false), false)
+            p.BladeTrap(51, 57.5f), p.BladeTrap(60, 57.5f), p.Dragon(59, 61.5f, p.Fireball(false), false)
         };
+        Make("FireWall", 49, 59.5f).Box(true).Add<FireWall>();
         SpawnRoom e = SpawnRoomAt(55.5f, 61);
         foreach (GameObject g in placed) {
             g.SetActive(false);

@@ -55,10 +55,6 @@ public class DragonMovement : EnemyMovement
         // 2, 3 or 4 seconds.
         timeUntilAttack = UnityEngine.Random.Range(minTimeUntilAttack, maxTimeUntilAttack + 1);
         spriteRenderer = this.gameObject.GetComponent<SpriteRenderer>();
-
-        if (isInvincibleLooking) {
-            flashCoroutine = StartCoroutine(InvincibleFlash());
-        }
     }
 
     private void OnEnable() {
