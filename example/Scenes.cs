@@ -119,7 +119,7 @@ public static class Scenes {
 
     // ---------------------------------------------------------------- scene 2: the custom level
     static void CustomLevel() {
-        Prefabs p = Common(20, 57.5f, 23.5f, 61);
+        Prefabs p = Common(21.5f, 59.5f, 23.5f, 61);
         Room(23.5f, 61, "E");
 
         // Bumpers facing up, right, down and left.

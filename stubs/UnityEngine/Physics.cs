@@ -133,8 +133,13 @@ namespace UnityEngine {
 
         static int Depth(Transform t) => t.parent == null ? 0 : 1 + Depth(t.parent);
 
+        // The moving body hears of a contact first, then what it ran into.
         static void Tell((Collider a, Collider b) pair, Vector3 normal, string phase) {
             bool trigger = pair.a.isTrigger || pair.b.isTrigger;
+            if (Body(pair.a) == null) {
+                pair = (pair.b, pair.a);
+                normal = -normal;
+            }
             Deliver(pair.a, pair.b, normal, trigger, phase);
             Deliver(pair.b, pair.a, -normal, trigger, phase);
         }
