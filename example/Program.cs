@@ -46,6 +46,9 @@ public static class Program {
 
     static string At(Vector3 v) => $"({v.x:0.##}, {v.y:0.##})";
 
+    static string Listed<T>(Func<T, bool> which, Func<T, string> state) where T : Component =>
+        string.Concat(UnityEngine.Object.FindObjectsOfType<T>().Where(which).Select(c => $" {c.name} {state(c)}"));
+
     static GameObject Shown(string path) => GameObject.Find(path) is GameObject g && g.activeInHierarchy ? g : null;
 
     public static string Status() {
@@ -65,6 +68,8 @@ public static class Program {
             + $" | hud x {GameObject.Find("/Canvas/ScorePanel")?.GetComponent<RectTransform>().anchoredPosition.x:0.#}"
             + $" | map {(Shown("/Canvas/ScorePanel/Map") ? "on" : "off")} compass {(Shown("/Canvas/ScorePanel/BossLocation") ? "on" : "off")}"
             + $" | text {(text ? "\"" + text.GetComponent<Text>().text + "\"" : "off")} | camera {At(Camera.main.transform.position)}"
+            + $" | doors{Listed<BoxCollider>(c => c.name.EndsWith("Door") || c.name == "CrackedWall", c => c.enabled ? "shut" : "open")}"
+            + $" | blocks{Listed<IsPushable>(b => true, b => At(b.transform.position))} | hands{Listed<WallMasterMovement>(h => h.transform.position != Vector3.zero, h => At(h.transform.position))}"
             + $" | enemies: {(enemies == "" ? "none" : enemies)}";
     }
 }
