@@ -80,36 +80,29 @@ namespace UnityEngine {
                 target[b] = b.transform.position + b.velocity * dt;
             }
             List<Collider> colliders = Colliders();
-            Dictionary<Collider, Vector3> centre = colliders.ToDictionary(c => c, c => Centre(c, Body(c), target));
+            Dictionary<Collider, Rigidbody> body = colliders.ToDictionary(c => c, Body);
             Dictionary<(Collider, Collider), Vector3> now = new Dictionary<(Collider, Collider), Vector3>();
             List<(Collider, Collider)> solid = new List<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++) {
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider a = colliders[i], b = colliders[j];
-                    Rigidbody ba = Body(a), bb = Body(b);
-                    if (a.gameObject == b.gameObject || (ba == null && bb == null)) continue;
-                    Vector3 d = centre[a] - centre[b], o = Overlap(centre[a], Half(a), centre[b], Half(b));
-                    bool x = o.x <= o.y;
-                    Vector3 normal = x ? new Vector3(d.x >= 0 ? 1 : -1, 0, 0) : new Vector3(0, d.y >= 0 ? 1 : -1, 0);
+                    if (a.gameObject == b.gameObject || (body[a] == null && body[b] == null)) continue;
+                    (Vector3 normal, Vector3 o, _) = Contact(a, b, body, target);
                     if (a.isTrigger || b.isTrigger) {
                         if (Crossing(o)) now[(a, b)] = Vector3.zero;
-                        continue;
+                    } else if (o.x >= -0.01f && o.y >= -0.01f && o.z >= -0.01f) {
+                        now[(a, b)] = normal;
+                        if (Crossing(o)) solid.Add((a, b));
                     }
-                    if (o.x < -0.01f || o.y < -0.01f || o.z < -0.01f) continue;
-                    now[(a, b)] = normal;
-                    if (Crossing(o)) solid.Add((a, b));
                 }
             }
             // Push-out, pair by pair, each from where the pairs before left the bodies.
             foreach ((Collider a, Collider b) in solid) {
-                Rigidbody ba = Body(a), bb = Body(b);
-                Vector3 pa = Centre(a, ba, target), pb = Centre(b, bb, target), d = pa - pb, o = Overlap(pa, Half(a), pb, Half(b));
+                (Vector3 normal, Vector3 o, float depth) = Contact(a, b, body, target);
                 if (!Crossing(o)) continue;
-                bool x = o.x <= o.y;
-                Vector3 normal = x ? new Vector3(d.x >= 0 ? 1 : -1, 0, 0) : new Vector3(0, d.y >= 0 ? 1 : -1, 0);
-                float depth = x ? o.x : o.y, share = ba != null && bb != null ? 0.5f : 1f;
-                if (ba != null) target[ba] += normal * depth * share;
-                if (bb != null) target[bb] -= normal * depth * share;
+                float share = body[a] != null && body[b] != null ? 0.5f : 1f;
+                if (body[a] != null) target[body[a]] += normal * depth * share;
+                if (body[b] != null) target[body[b]] -= normal * depth * share;
             }
             foreach (Rigidbody b in bodies.OrderBy(b => Depth(b.transform))) {
                 Vector3 to = target[b], from = b.transform.position;
@@ -126,6 +119,12 @@ namespace UnityEngine {
             foreach (KeyValuePair<(Collider, Collider), Vector3> pair in before) {
                 if (!now.ContainsKey(pair.Key) && !pair.Key.Item1.IsGone && !pair.Key.Item2.IsGone) Tell(pair.Key, pair.Value, "Exit");
             }
+        }
+
+        // How two boxes meet: the overlap on each axis, and the axis of least overlap with a's normal along it.
+        static (Vector3 normal, Vector3 overlap, float depth) Contact(Collider a, Collider b, Dictionary<Collider, Rigidbody> body, Dictionary<Rigidbody, Vector3> target) {
+            Vector3 pa = Centre(a, body[a], target), pb = Centre(b, body[b], target), d = pa - pb, o = Overlap(pa, Half(a), pb, Half(b));
+            return o.x <= o.y ? (new Vector3(d.x >= 0 ? 1 : -1, 0, 0), o, o.x) : (new Vector3(0, d.y >= 0 ? 1 : -1, 0), o, o.y);
         }
 
         static Vector3 Centre(Collider c, Rigidbody b, Dictionary<Rigidbody, Vector3> target) =>
