@@ -55,7 +55,7 @@ public class CollectTests {
     public void CountsStopAt255AndNeverGoBelowNothing() {
         Game.Load();
         Inventory inventory = Game.Inventory;
-        for (int i = 0; i < 70; i++) inventory.AddBombs(4);
+        for (int i = 0; i < 64; i++) inventory.AddBombs(4);
         inventory.AddRupees(300);
         Assert.Equal(255, inventory.GetBombs());
         inventory.SubtractRupees(400);

@@ -137,5 +137,13 @@ public class WeaponTests {
         Game.Press(KeyCode.Space);
         Assert.Equal("Bomb", Game.Inventory.weaponB.name);
         Assert.True(Game.Find("/Canvas/ScorePanel/B/Bomb").activeSelf);
+
+        // The boomerang caught on its return is not held twice.
+        Game.Press(KeyCode.Space);
+        Game.Press(KeyCode.Z);
+        Game.Seconds(2);
+        Game.Press(KeyCode.Space);
+        Game.Press(KeyCode.Space);
+        Assert.Equal("Boomerang", Game.Inventory.weaponB.name);
     }
 }
