@@ -83,7 +83,7 @@ namespace UnityEngine {
         internal static void Load(string name) => Load(scenes.FindIndex(s => s.name == name));
 
         static void LoadNow() {
-            foreach (GameObject g in Live(false).Where(g => g.transform.parent == null).ToList()) DestroyNow(g);
+            foreach (GameObject g in Live(false).Where(g => g.transform.parent == null)) DestroyNow(g);
             objects.Clear(); // the builder makes the scene's prefab assets anew
             coroutines.Clear();
             startQueue.Clear();
@@ -98,7 +98,7 @@ namespace UnityEngine {
             } finally {
                 holdLife--;
             }
-            foreach (GameObject g in Live().ToList()) WakeObject(g);
+            foreach (GameObject g in Live()) WakeObject(g);
         }
 
         // Objects and life
