@@ -13,17 +13,21 @@ public class CustomLevelTests {
         Game.Place(23.4f, 57.5f);
         for (int i = 0; i < 20 && !bumper.GetComponent<Animator>().GetBool("Hit"); i++) Game.Hold(KeyCode.RightArrow, 1);
         Assert.True(bumper.GetComponent<Animator>().GetBool("Hit"));
+        Game.Hold(KeyCode.RightArrow, 2);
         Game.Seconds(0.4f);
         Assert.True(Game.PlayerObject.transform.position.x > 27);
         Assert.Equal(57.5f, Game.PlayerObject.transform.position.y, 2);
         Game.Seconds(0.5f);
         Assert.False(bumper.GetComponent<Animator>().GetBool("Hit"));
+        // Thrown against the east wall, he stops at it and stays inside the room.
+        Assert.Equal(new Vector3(29, 57.5f), Game.PlayerObject.transform.position);
 
         GameObject stalfos = Game.Still("Stalfos", 26.05f, 59.5f);
         stalfos.transform.position = new Vector3(26, 58.5f);
         Game.Seconds(0.4f);
         Assert.True(stalfos.transform.position.x > 26.5f);
         Assert.True(stalfos.GetComponent<EnemyMovement>().enabled);
+        Object.Destroy(stalfos);
 
         // An arrow shot at the bumper that faces the player comes back at him.
         Game.Inventory.AddWeapon(Game.Inventory.bow);

@@ -13,7 +13,7 @@ public class EnemyTests {
         GameObject stalfos = Game.Spawn("Stalfos", 22, 59.5f);
         HashSet<Vector3> headings = new HashSet<Vector3>();
         for (int i = 0; i < 8; i++) {
-            Game.Seconds(1);
+            for (int f = 0; f < 60; f++, Game.Run(1)) stalfos.transform.position = new Vector3(23.5f, 59.5f);
             Vector3 v = Velocity(stalfos);
             Assert.Equal(3f, v.magnitude, 3);
             Assert.True(v.x == 0 || v.y == 0);

@@ -24,6 +24,18 @@ public class HealthTests {
     }
 
     [Fact]
+    public void AnEnemyKnockedBackAgainstAWallStopsOnItsOwnSide() {
+        Game.Load();
+        GameObject stalfos = Game.Still("Stalfos", 21, 56.5f);
+        Game.Face(KeyCode.DownArrow, 21, 59.5f);
+        Game.Press(KeyCode.X);
+        Game.Seconds(0.7f);
+        Assert.Equal(1.5f, stalfos.GetComponent<HasHealth>().hp);
+        Assert.Equal(new Vector3(21, 56.5f), stalfos.transform.position);
+        Assert.Equal(Vector3.zero, stalfos.GetComponent<Rigidbody>().velocity);
+    }
+
+    [Fact]
     public void AnEnemyAtNoHpDiesWithItsEffectAndItsDropVanishesLater() {
         Game.Load(seed: 2);
         GameObject stalfos = Game.Still("Stalfos", 21.15f, 58.5f);

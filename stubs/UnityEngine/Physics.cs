@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: plain box physics (bodies, colliders, contacts, triggers, overlap tests, layers).
+// Stand-in for the Unity engine: plain box physics (bodies, colliders, contacts, triggers, overlap tests, layers);
+// a body is stopped on its side of a solid it would cross, and its velocity into a solid it touches is cancelled.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,45 +71,53 @@ namespace UnityEngine {
 
         static bool Crossing(Vector3 o) => o.x > 1e-4f && o.y > 1e-4f && o.z > 1e-4f;
 
-        // One step: impulses, motion, contacts and push-out, then the messages.
+        // One step: impulses, what goes into a solid cancelled, motion, contacts and push-out, then the messages.
         internal static void Step(float dt) {
             List<Rigidbody> bodies = Engine.Live().Select(g => g.GetComponent<Rigidbody>()).Where(b => b != null).ToList();
-            Dictionary<Rigidbody, Vector3> target = new Dictionary<Rigidbody, Vector3>();
+            List<Collider> colliders = Colliders();
+            Dictionary<Collider, Rigidbody> body = colliders.ToDictionary(c => c, Body);
+            Dictionary<Rigidbody, Vector3> start = bodies.ToDictionary(b => b, b => b.transform.position), target = new Dictionary<Rigidbody, Vector3>();
             foreach (Rigidbody b in bodies) {
                 b.velocity += b.impulse;
                 b.impulse = Vector3.zero;
-                target[b] = b.transform.position + b.velocity * dt;
+                target[b] = Held(b, start[b] + b.velocity * dt);
             }
-            List<Collider> colliders = Colliders();
-            Dictionary<Collider, Rigidbody> body = colliders.ToDictionary(c => c, Body);
+            // The part of a body's velocity that still goes into a solid it touched is cancelled, as the engine's
+            // contact solver does, after the messages of the step before could turn it back (EnemyBlock).
+            foreach ((Collider a, Collider b) in touching.Keys) {
+                if (!body.ContainsKey(a) || !body.ContainsKey(b) || a.isTrigger || b.isTrigger || (body[a] == null) == (body[b] == null)) continue;
+                (Vector3 normal, Vector3 o, bool swept, _) = Contact(a, b, body, start, target);
+                Rigidbody r = body[a] ?? body[b];
+                float into = Vector3.Dot(r.velocity, body[a] != null ? normal : -normal);
+                if (!(swept || Crossing(o)) || into >= 0) continue;
+                r.velocity -= (body[a] != null ? normal : -normal) * into;
+                target[r] = Held(r, start[r] + r.velocity * dt);
+            }
             Dictionary<(Collider, Collider), Vector3> now = new Dictionary<(Collider, Collider), Vector3>();
             List<(Collider, Collider)> solid = new List<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++) {
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider a = colliders[i], b = colliders[j];
                     if (a.gameObject == b.gameObject || (body[a] == null && body[b] == null)) continue;
-                    (Vector3 normal, Vector3 o, _) = Contact(a, b, body, target);
+                    (Vector3 normal, Vector3 o, bool swept, _) = Contact(a, b, body, start, target);
                     if (a.isTrigger || b.isTrigger) {
                         if (Crossing(o)) now[(a, b)] = Vector3.zero;
-                    } else if (o.x >= -0.01f && o.y >= -0.01f && o.z >= -0.01f) {
+                    } else if (swept || (o.x >= -0.01f && o.y >= -0.01f && o.z >= -0.01f)) {
                         now[(a, b)] = normal;
-                        if (Crossing(o)) solid.Add((a, b));
+                        if (swept || Crossing(o)) solid.Add((a, b));
                     }
                 }
             }
             // Push-out, pair by pair, each from where the pairs before left the bodies.
             foreach ((Collider a, Collider b) in solid) {
-                (Vector3 normal, Vector3 o, float depth) = Contact(a, b, body, target);
-                if (!Crossing(o)) continue;
+                (Vector3 normal, Vector3 o, bool swept, float depth) = Contact(a, b, body, start, target);
+                if (!swept && !Crossing(o)) continue;
                 float share = body[a] != null && body[b] != null ? 0.5f : 1f;
                 if (body[a] != null) target[body[a]] += normal * depth * share;
                 if (body[b] != null) target[body[b]] -= normal * depth * share;
             }
             foreach (Rigidbody b in bodies.OrderBy(b => Depth(b.transform))) {
-                Vector3 to = target[b], from = b.transform.position;
-                if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionX)) to.x = from.x;
-                if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionY)) to.y = from.y;
-                if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionZ)) to.z = from.z;
+                Vector3 to = Held(b, target[b]), from = b.transform.position;
                 if (to.x != from.x || to.y != from.y || to.z != from.z) b.transform.position = to;
             }
             Dictionary<(Collider, Collider), Vector3> before = touching;
@@ -121,11 +130,41 @@ namespace UnityEngine {
             }
         }
 
-        // How two boxes meet: the overlap on each axis, and the axis of least overlap with a's normal along it.
-        static (Vector3 normal, Vector3 overlap, float depth) Contact(Collider a, Collider b, Dictionary<Collider, Rigidbody> body, Dictionary<Rigidbody, Vector3> target) {
-            Vector3 pa = Centre(a, body[a], target), pb = Centre(b, body[b], target), d = pa - pb, o = Overlap(pa, Half(a), pb, Half(b));
-            return o.x <= o.y ? (new Vector3(d.x >= 0 ? 1 : -1, 0, 0), o, o.x) : (new Vector3(0, d.y >= 0 ? 1 : -1, 0), o, o.y);
+        // A position with the axes that the body's constraints freeze kept where the body stands.
+        static Vector3 Held(Rigidbody b, Vector3 to) {
+            Vector3 from = b.transform.position;
+            if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionX)) to.x = from.x;
+            if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionY)) to.y = from.y;
+            if (b.constraints.HasFlag(RigidbodyConstraints.FreezePositionZ)) to.z = from.z;
+            return to;
         }
+
+        // How two boxes meet as they go from start to target: the overlap there on each axis, whether they crossed
+        // on the way from apart, and the axis (where they came in, else of least overlap), a's normal along it on
+        // the side a came from, and the depth that puts a back on that side.
+        static (Vector3 normal, Vector3 overlap, bool swept, float depth) Contact(Collider a, Collider b, Dictionary<Collider, Rigidbody> body, Dictionary<Rigidbody, Vector3> start, Dictionary<Rigidbody, Vector3> target) {
+            Vector3 pa = Centre(a, body[a], target), pb = Centre(b, body[b], target), o = Overlap(pa, Half(a), pb, Half(b));
+            float[] h = Axes(Half(a) + Half(b)), d0 = Axes(Centre(a, body[a], start) - Centre(b, body[b], start)), d1 = Axes(pa - pb);
+            float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+            int axis = o.x <= o.y ? 0 : 1, entry = axis;
+            for (int k = 0; k < 3; k++) {
+                float move = d1[k] - d0[k], reach = h[k] - 1e-4f;
+                if (Math.Abs(move) < 1e-6f) {
+                    if (Math.Abs(d0[k]) >= reach) exit = float.NegativeInfinity;
+                    continue;
+                }
+                float t1 = (-reach - d0[k]) / move, t2 = (reach - d0[k]) / move;
+                if (Math.Min(t1, t2) > enter) (enter, entry) = (Math.Min(t1, t2), k);
+                exit = Math.Min(exit, Math.Max(t1, t2));
+            }
+            bool swept = enter >= 0 && enter <= 1 && enter < exit;
+            if (swept) axis = entry;
+            float side = d0[axis] != 0 ? Math.Sign(d0[axis]) : d1[axis] >= 0 ? 1 : -1;
+            Vector3 normal = new Vector3(axis == 0 ? side : 0, axis == 1 ? side : 0, axis == 2 ? side : 0);
+            return (normal, o, swept, h[axis] - side * d1[axis]);
+        }
+
+        static float[] Axes(Vector3 v) => new[] { v.x, v.y, v.z };
 
         static Vector3 Centre(Collider c, Rigidbody b, Dictionary<Rigidbody, Vector3> target) =>
             b != null && target.ContainsKey(b) ? target[b] : c.transform.position;
