@@ -88,9 +88,10 @@ namespace UnityEngine {
                 if (!body.ContainsKey(a) || !body.ContainsKey(b) || a.isTrigger || b.isTrigger || (body[a] == null) == (body[b] == null)) continue;
                 (Vector3 normal, Vector3 o, bool swept, _) = Contact(a, b, body, start, target);
                 Rigidbody r = body[a] ?? body[b];
-                float into = Vector3.Dot(r.velocity, body[a] != null ? normal : -normal);
+                Vector3 n = body[a] != null ? normal : -normal;
+                float into = Vector3.Dot(r.velocity, n);
                 if (!(swept || Crossing(o)) || into >= 0) continue;
-                r.velocity -= (body[a] != null ? normal : -normal) * into;
+                r.velocity -= n * into;
                 target[r] = Held(r, start[r] + r.velocity * dt);
             }
             Dictionary<(Collider, Collider), Vector3> now = new Dictionary<(Collider, Collider), Vector3>();
