@@ -144,8 +144,8 @@ namespace UnityEngine {
         // on the way from apart, and the axis (where they came in, else of least overlap), a's normal along it on
         // the side a came from, and the depth that puts a back on that side.
         static (Vector3 normal, Vector3 overlap, bool swept, float depth) Contact(Collider a, Collider b, Dictionary<Collider, Rigidbody> body, Dictionary<Rigidbody, Vector3> start, Dictionary<Rigidbody, Vector3> target) {
-            Vector3 pa = Centre(a, body[a], target), pb = Centre(b, body[b], target), o = Overlap(pa, Half(a), pb, Half(b));
-            float[] h = Axes(Half(a) + Half(b)), d0 = Axes(Centre(a, body[a], start) - Centre(b, body[b], start)), d1 = Axes(pa - pb);
+            Vector3 ha = Half(a), hb = Half(b), pa = Centre(a, body[a], target), pb = Centre(b, body[b], target), o = Overlap(pa, ha, pb, hb);
+            float[] h = Axes(ha + hb), d0 = Axes(Centre(a, body[a], start) - Centre(b, body[b], start)), d1 = Axes(pa - pb);
             float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
             int axis = o.x <= o.y ? 0 : 1, entry = axis;
             for (int k = 0; k < 3; k++) {
