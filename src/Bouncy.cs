@@ -85,7 +85,9 @@ public class Bouncy : MonoBehaviour {
         if (rb != null && rb.gameObject.GetComponent<EnemyMovement>() != null) {
             rb.gameObject.GetComponent<EnemyMovement>().enabled = true;
         }
-        rb.GetComponent<HasHealth>().bounced = false;
+        if (rb != null) {
+            rb.GetComponent<HasHealth>().bounced = false;
+        }
     }
 
     // Function to stop infinite bouncing
@@ -97,7 +99,7 @@ public class Bouncy : MonoBehaviour {
             yield break;
         }
         yield return new WaitForSeconds(3.0f);
-        StopAllCoroutines();
+        StopCoroutine(hh.bounceCoroutine.Item1);
         if (rb != null) {
             rb.velocity = Vector3.zero;
         }

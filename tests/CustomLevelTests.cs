@@ -13,6 +13,7 @@ public class CustomLevelTests {
         Game.Place(23.4f, 57.5f);
         for (int i = 0; i < 20 && !bumper.GetComponent<Animator>().GetBool("Hit"); i++) Game.Hold(KeyCode.RightArrow, 1);
         Assert.True(bumper.GetComponent<Animator>().GetBool("Hit"));
+        float hit = Time.time;
         Game.Hold(KeyCode.RightArrow, 2);
         Game.Seconds(0.4f);
         Assert.True(Game.PlayerObject.transform.position.x > 27);
@@ -27,13 +28,21 @@ public class CustomLevelTests {
         Game.Seconds(0.4f);
         Assert.True(stalfos.transform.position.x > 26.5f);
         Assert.True(stalfos.GetComponent<EnemyMovement>().enabled);
+        // Hit again just before the player's three seconds are up, it is still pushed and let go.
+        while (Time.time < hit + 2.85f) Game.Run(1);
+        stalfos.transform.position = new Vector3(26, 58.5f);
+        Game.Seconds(0.35f);
+        Assert.True(stalfos.GetComponent<EnemyMovement>().enabled);
+        Assert.False(stalfos.GetComponent<HasHealth>().bounced);
         Object.Destroy(stalfos);
+        Game.Seconds(0.5f);
+        Assert.False(bumper.GetComponent<Animator>().GetBool("Hit"));
 
         // An arrow shot at the bumper that faces the player comes back at him.
         Game.Inventory.AddWeapon(Game.Inventory.bow);
         Game.Inventory.AddRupees(1);
         Game.Seconds(1);
-        Game.Face(KeyCode.RightArrow, 25.5f, 61.6f);
+        Game.Face(KeyCode.RightArrow, 26, 61.6f);
         float hp = Game.Health.hp;
         Game.Press(KeyCode.Z);
         float furthest = 0, last = 0;
