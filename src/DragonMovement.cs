@@ -55,9 +55,17 @@ public class DragonMovement : EnemyMovement
         // 2, 3 or 4 seconds.
         timeUntilAttack = UnityEngine.Random.Range(minTimeUntilAttack, maxTimeUntilAttack + 1);
         spriteRenderer = this.gameObject.GetComponent<SpriteRenderer>();
+
+        if (isInvincibleLooking) {
+            flashCoroutine = StartCoroutine(InvincibleFlash());
+        }
     }
 
     private void OnEnable() {
+        // On the first enable Awake has started the flash and Start, which sets rb, starts the rest.
+        if (rb == null) {
+            return;
+        }
         StartCoroutine(ChangeDirection());
         // hasTurnedOff stops the flash from restarting on re-enable after StopFlashCoroutine has
         // ended it.

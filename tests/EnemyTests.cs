@@ -150,6 +150,8 @@ public class EnemyTests {
             Game.Run(1);
             dragon ??= Game.Find("Dragon");
         }
+        // Held in place, it still walks, and its aim is measured from where it stands.
+        dragon.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionY;
         HashSet<string> sprites = new HashSet<string>();
         Rigidbody[] fire = null;
         for (int i = 0; i < 60 * 5 && (fire == null || fire.Length < 3 || fire.Any(f => f.velocity == Vector3.zero)); i++) {
@@ -171,6 +173,16 @@ public class EnemyTests {
         Game.Seconds(3);
         Assert.True(Game.Health.hp < 3);
         Assert.All(fire, f => Assert.True(f == null));
+
+        // One volley at a time, two seconds or more apart.
+        Game.Press(KeyCode.Alpha1);
+        HashSet<DragonFire> seen = new HashSet<DragonFire>(Game.All<DragonFire>());
+        List<float> volleys = new List<float>();
+        for (int i = 0; i < 60 * 10; i++, Game.Run(1)) {
+            if (Game.All<DragonFire>().Count(f => seen.Add(f)) > 0) volleys.Add(Time.time);
+        }
+        Assert.True(volleys.Count >= 2);
+        Assert.All(volleys.Zip(volleys.Skip(1)), v => Assert.True(v.Second - v.First >= 2));
     }
 
     [Fact]
