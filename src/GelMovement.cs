@@ -63,6 +63,11 @@ public class GelMovement : EnemyMovement
         travelBackwards = probabilityToTravelBackwards;
 
         currentLocation = transform.position;
+        // Start, which sets rb, begins the first run. A re-enable begins a new one, unless a slide
+        // back is pending: Update begins it then.
+        if (rb != null && !wasHit) {
+            StartCoroutine(ChangeDirection());
+        }
     }
     private void Update() {
         if (wasHit) {
@@ -79,9 +84,10 @@ public class GelMovement : EnemyMovement
     }
 
     private void PlayerHasBeenHit() {
-        // Stopping the coroutines ends the run before ResetMovement, so isMoving stays true during
-        // the slide back.
+        // Stopping the coroutines ends the run before ResetMovement, so isMoving is cleared here:
+        // a touch during the slide back does not count as another hit.
         StopAllCoroutines();
+        isMoving = false;
         wasHit = true;
         forwardVector = -forwardVector;
     }

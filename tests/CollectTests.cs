@@ -111,11 +111,15 @@ public class CollectTests {
         Game.Run(2);
         EnemyMovement[] enemies = Game.All<StalfosMovement>();
         Assert.Equal(2, enemies.Length);
+        GameObject gel = Game.Spawn("Gel", 39, 57.5f);
         Game.Hold(KeyCode.RightArrow, 20);
         Assert.All(enemies, e => Assert.False(e.enabled));
         Game.Seconds(4.5f);
         Assert.All(enemies, e => Assert.False(e.enabled));
         Game.Seconds(0.5f);
         Assert.All(enemies, e => Assert.True(e.enabled));
+        Vector3 frozen = gel.transform.position;
+        Game.Seconds(2);
+        Assert.NotEqual(frozen, gel.transform.position);
     }
 }

@@ -73,10 +73,22 @@ public class EnemyTests {
             Game.Run(1);
         }
         Vector3 heading = (gel.transform.position - from).normalized;
+        Game.Press(KeyCode.Alpha1);
         Game.Place(from.x + heading.x * 1.6f, from.y + heading.y * 1.6f);
+        // The player keeps walking into it as it slides back: that is one hit, and it turns once.
+        KeyCode towards = heading.x > 0.5f ? KeyCode.LeftArrow : heading.x < -0.5f ? KeyCode.RightArrow : heading.y > 0.5f ? KeyCode.DownArrow : KeyCode.UpArrow;
+        FieldInfo forward = typeof(GelMovement).GetField("forwardVector", BindingFlags.NonPublic | BindingFlags.Instance);
+        List<Vector3> headings = new List<Vector3>();
         bool back = false;
-        for (int i = 0; i < 40 && !back; i++, Game.Run(1)) back = gel.transform.position == from;
+        Engine.Hold(towards);
+        for (int i = 0; i < 40 && !back; i++, Game.Run(1)) {
+            back = gel.transform.position == from;
+            if (!back) headings.Add((Vector3)forward.GetValue(gel.GetComponent<GelMovement>()));
+        }
+        Engine.Release(towards);
         Assert.True(back);
+        Assert.All(headings.SkipWhile(h => h != -heading), h => Assert.True(h == -heading));
+        Assert.Contains(headings, h => h == -heading);
     }
 
     [Fact]
