@@ -59,6 +59,7 @@ public class SpawnRoom : MonoBehaviour
             
             availableSpawnSpaces = new List<GameObject>();
             enemiesSpawned = new List<GameObject>();
+            StopAllCoroutines();
             cameAndLeft = false;
             hasAlreadySet = false;
             isTrapRoom = false;
@@ -149,6 +150,7 @@ public class SpawnRoom : MonoBehaviour
             if (CoroutineUtilities.PlayerIsInRoom(this) == true)
             {
                 placedObjects = true;
+                oldPositions.Clear();
                 for (int i = 0; i < enemies.Count; i++)
                 {
                     oldPositions.Add(enemies[i].transform.position);
@@ -247,7 +249,11 @@ public class SpawnRoom : MonoBehaviour
         if (enemiesSpawned.Contains(enemy))
         {
             enemiesSpawned.Remove(enemy);
-            enemies.Remove(enemies[0]);
+            if (placedObjects)
+            {
+                oldPositions.RemoveAt(enemies.IndexOf(enemy));
+            }
+            enemies.Remove(placedObjects ? enemy : enemies[0]);
         }
 
         if (enemiesSpawned.Count <= 0)

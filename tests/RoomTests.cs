@@ -128,12 +128,31 @@ public class RoomTests {
         Game.Place(44, 59.5f);
         Game.Run(2);
         Assert.Equal(0, Game.All<HasHealth>().Count(h => h.name == "BladeTrap" || h.name == "Dragon"));
+
+        // The dragon killed, the room lets go of it alone: the traps go off at their places and come back.
+        Game.Place(51, 59.5f);
+        Game.Run(2);
+        BladeTrapMovement[] traps = Game.All<BladeTrapMovement>();
+        Game.Find("Dragon").GetComponent<HasHealth>().hp = 0;
+        Game.Run(2);
+        Game.Place(44, 59.5f);
+        Game.Run(2);
+        Assert.Equal(0, Game.All<HasHealth>().Count(h => h.name == "BladeTrap"));
+        Assert.Equal(new[] { new Vector3(51, 57.5f), new Vector3(60, 57.5f) }, traps.Select(t => t.transform.position).OrderBy(p => p.x));
+        Game.Place(51, 59.5f);
+        Game.Run(2);
+        Assert.Equal(2, Game.All<BladeTrapMovement>().Length);
     }
 
     [Fact]
     public void TheRoomsItemAppearsWhenAllItsEnemiesAreDead() {
         Game.Load();
         Game.Look(39.5f, 72);
+        Game.Place(34, 70.5f);
+        Game.Run(2);
+        // Left before it is cleared and entered again, it still gives one item.
+        Game.Place(23, 70.5f);
+        Game.Run(2);
         Game.Place(34, 70.5f);
         Game.Run(2);
         foreach (HasHealth h in Game.All<HasHealth>().Where(h => !h.isPlayer)) h.hp = 0;
