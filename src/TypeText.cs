@@ -41,6 +41,7 @@ public class TypeText : MonoBehaviour
             }
             else
             {
+                StopAllCoroutines();
                 ui.GetComponent<Text>().text = "";
                 ui.SetActive(false);
             }

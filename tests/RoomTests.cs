@@ -81,6 +81,19 @@ public class RoomTests {
         Game.Hold(KeyCode.UpArrow, 10);
         Assert.False(text.gameObject.activeSelf);
         Assert.Equal("", text.text);
+
+        // Cleared while he types, the box stays empty, and the next touch types the message once.
+        Game.Place(20, 72.2f);
+        Game.Hold(KeyCode.UpArrow, 10);
+        Game.Seconds(3);
+        Game.Place(20, 72.2f);
+        Game.Hold(KeyCode.UpArrow, 10);
+        Game.Seconds(1);
+        Assert.Equal("", text.text);
+        Game.Place(20, 72.2f);
+        Game.Hold(KeyCode.UpArrow, 10);
+        Game.Seconds(2.7f + message.Length * 0.1f);
+        Assert.Equal(message, text.text);
     }
 
     [Fact]
