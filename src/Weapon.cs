@@ -15,7 +15,10 @@ public class Weapon : MonoBehaviour
     //Adds prefab and sets the start position
     void Start()
     {
-        prefab = GetComponent<GameObject>();
+        if (prefab == null)
+        {
+            prefab = gameObject;
+        }
         start_pos = transform.position;
     }
 

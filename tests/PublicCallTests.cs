@@ -36,7 +36,7 @@ public class PublicCallTests {
         Weapon weapon = null;
         MonoBehaviour holder = null;
         Build(() => {
-            weapon = Engine.Asset("Weapon").AddComponent<Weapon>();
+            weapon = new GameObject("Weapon").AddComponent<Weapon>();
             weapon.prefab = Engine.Asset("Shown");
             weapon.transform.position = new Vector3(7, 3, 0);
             holder = new GameObject("Holder").AddComponent<IsEffect>();
