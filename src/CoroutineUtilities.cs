@@ -40,7 +40,7 @@ public class CoroutineUtilities
 
         if (target != null) {
             target.transform.position = dest_pos;
-            if (target.CompareTag("effect") || (!target.CompareTag("boomerang") && target.GetComponent<Weapon>() != null)) {
+            if (target.CompareTag("effect") || (!target.CompareTag("boomerang") && !target.CompareTag("enemy_boomerang") && target.GetComponent<Weapon>() != null)) {
                 if (target.CompareTag("sword_projectile")) {
                     Sword sword = target.GetComponent<Sword>();
                     sword.SwordEffect(sword.effectPrefab, sword.transform.position);
