@@ -31,7 +31,7 @@ public class GridMovement : MonoBehaviour
 
     float alignToGrid(float axis, float gridSize)
     {
-        var closeToZero = axis % gridSize;
+        var closeToZero = ((axis % gridSize) + gridSize) % gridSize;
 
         float halfGrid = gridSize / 2;
         if (closeToZero > halfGrid)

@@ -77,16 +77,16 @@ public class KeeseMovement : EnemyMovement
 
                 if (randBool)
                 {
-                    randomVelocity.x = currSpeed * directionX;
+                    randomVelocity.x = movement_speed * directionX;
 
                 }
                 if (secRandBool)
                 {
-                    randomVelocity.y = currSpeed * directionY;
+                    randomVelocity.y = movement_speed * directionY;
                 }
                 if (randBool && secRandBool)
                 {
-                    randomVelocity = new Vector3(directionX * currSpeed*Mathf.Cos(45*Mathf.Deg2Rad), directionY * currSpeed* Mathf.Sin(45 * Mathf.Deg2Rad), 0);
+                    randomVelocity = new Vector3(directionX * movement_speed*Mathf.Cos(45*Mathf.Deg2Rad), directionY * movement_speed* Mathf.Sin(45 * Mathf.Deg2Rad), 0);
                 }
                 if (randBool || secRandBool)
                 {
