@@ -251,9 +251,14 @@ public class SpawnRoom : MonoBehaviour
             enemiesSpawned.Remove(enemy);
             if (placedObjects)
             {
-                oldPositions.RemoveAt(enemies.IndexOf(enemy));
+                int index = enemies.IndexOf(enemy);
+                oldPositions.RemoveAt(index);
+                enemies.RemoveAt(index);
             }
-            enemies.Remove(placedObjects ? enemy : enemies[0]);
+            else
+            {
+                enemies.Remove(enemies[0]);
+            }
         }
 
         if (enemiesSpawned.Count <= 0)
