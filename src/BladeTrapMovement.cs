@@ -34,7 +34,7 @@ public class BladeTrapMovement : EnemyMovement
         while (true) {
             // A trap that is charging or retreating ignores the player, because a charge only
             // starts from the start position.
-            if ((gameObject.transform.position == startPosition) && (!(rb == null))) {
+            if ((gameObject.transform.position == startPosition) && (rb != null)) {
                 float xDifference = startPosition.x - Player.location.x;
                 float yDifference = startPosition.y - Player.location.y;
 
@@ -65,7 +65,7 @@ public class BladeTrapMovement : EnemyMovement
     private void OnCollisionEnter(Collision collision) {
         // Any collision except with the player zeroes the velocity, and Update then moves the trap
         // back to its start.
-        if (!(collision.gameObject.CompareTag("Player"))) {
+        if (!collision.gameObject.CompareTag("Player")) {
             RetreatToOriginalPosition();
             isRetreating = true;
         }

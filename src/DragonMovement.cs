@@ -219,7 +219,7 @@ public class DragonMovement : EnemyMovement
             // spreads vertically for timeForFireballsToLaunch seconds.
             for (int i = 1; i < amountOfFireBalls; i++) {
                 if (fireballs[i] != null) {
-                    fireballs[i].gameObject.transform.position += new Vector3(0, 0.0175f, 0) * Mathf.Pow(-1, System.Convert.ToInt32(isGoingUpwards));
+                    fireballs[i].gameObject.transform.position += new Vector3(0, 0.0175f, 0) * Mathf.Pow(-1, Convert.ToInt32(isGoingUpwards));
                     isGoingUpwards = !isGoingUpwards;
                 }
             }

@@ -107,8 +107,7 @@ public class HasHealth : MonoBehaviour
     {
         if (isPlayer)
         {
-            Collider c = other.GetComponent<Collider>();
-            if (c.CompareTag("enemy"))
+            if (other.CompareTag("enemy"))
             {
                 if (!isInvincible)
                 {

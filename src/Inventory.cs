@@ -145,19 +145,19 @@ public class Inventory : MonoBehaviour {
         if (!available_weapons.Contains(bow) && (weapon.tag == "bow" || weapon.tag == "bow_pickup")) {
             available_weapons.Add(bow);
             if (available_weapons.Count == 1) {
-                weaponB = (Weapon)available_weapons[currWeapon];
+                weaponB = available_weapons[currWeapon];
                 GameObject.Find("/Canvas/ScorePanel/B/" + weaponB.name).SetActive(true);
             }
         } else if (!available_weapons.Contains(bomb) && weapon.tag == "bomb") {
             available_weapons.Add(bomb);
             if (available_weapons.Count == 1) {
-                weaponB = (Weapon)available_weapons[currWeapon];
+                weaponB = available_weapons[currWeapon];
                 GameObject.Find("/Canvas/ScorePanel/B/" + weaponB.name).SetActive(true);
             }
         } else if (!available_weapons.Contains(boomerang) && weapon.tag == "boomerang") {
             available_weapons.Add(boomerang);
             if (available_weapons.Count == 1) {
-                weaponB = (Weapon)available_weapons[currWeapon];
+                weaponB = available_weapons[currWeapon];
                 GameObject.Find("/Canvas/ScorePanel/B/" + weaponB.name).SetActive(true);
             }
         }
@@ -179,7 +179,7 @@ public class Inventory : MonoBehaviour {
         }
         GameObject.Find("/Canvas/ScorePanel/B/" + weaponB.name).SetActive(false);
         currWeapon = (currWeapon + 1)%available_weapons.Count;
-        weaponB = (Weapon)available_weapons[currWeapon];
+        weaponB = available_weapons[currWeapon];
         GameObject.Find("/Canvas/ScorePanel/B/" + weaponB.name).SetActive(true);
     }
 }

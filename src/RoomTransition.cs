@@ -48,7 +48,7 @@ public class RoomTransition : MonoBehaviour {
             if (Mathf.Abs(dir.y) > Mathf.Abs(dir.x)) {
                 offset = 17;
             }
-            dir *= (float)offset;
+            dir *= offset;
             mapLocation.GetComponent<RectTransform>().anchoredPosition += dir; 
             yield return CoroutineUtilities.MoveObjectOverTime(player.gameObject, Player.location, destination, 0.3f);
 

@@ -120,8 +120,7 @@ public class SpawnerManager : MonoBehaviour
     // So we have to loop around enemies, skipping ones that are null until we find one not null
     WallMasterMovement GetCurrentEnemy()
     {
-        int oldIndex = previousEnemyIndex;
-        int newIndex = (int)NfMod(oldIndex + 1, totalEnemies.Count); //Starts our search at the final positional index
+        int newIndex = (int)NfMod(previousEnemyIndex + 1, totalEnemies.Count); //Starts our search at the final positional index
         while (totalEnemies[newIndex] == null) // if current enemy is null, get another one
         {
             newIndex = (int)NfMod(newIndex + 1, totalEnemies.Count);

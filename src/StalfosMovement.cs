@@ -12,7 +12,7 @@ public class StalfosMovement : EnemyMovement
         {
             while (true)
             {
-                float newSpeed = (float)movement_speed * Mathf.Pow(-1, Convert.ToInt32(GenRandomBool()));
+                float newSpeed = movement_speed * Mathf.Pow(-1, Convert.ToInt32(GenRandomBool()));
                 if (GenRandomBool())
                 {
                     rb.velocity = new Vector3(newSpeed, 0.0f, 0.0f);
