@@ -37,12 +37,12 @@ public class GoriyaMovement : EnemyMovement
             yield return new WaitForSeconds(0.2f);
             while (true)
             {
-                bool thingAnimBool = GenRandomBool();
-                bool boomerangAnimBool = GenRandomBool();
+                bool firstThrowFlip = GenRandomBool();
+                bool secondThrowFlip = GenRandomBool();
                 // Two coin flips must both succeed, about a 25% chance per pass, and the boomerang
                 // must be back. The enemy stops, EnemyUse runs as a separate coroutine, and the
                 // loop waits for the return plus 0.5 seconds.
-                if(thingAnimBool && boomerangAnimBool && weapon.returned)
+                if(firstThrowFlip && secondThrowFlip && weapon.returned)
                 {
                     rb.velocity = Vector3.zero;
                     StartCoroutine(weapon.EnemyUse(this.gameObject.GetComponent<EnemyMovement>()));

@@ -65,30 +65,30 @@ public class KeeseMovement : EnemyMovement
         {
             while (true)
             {
-                bool randBool = GenRandomBool();
-                bool secRandBool = GenRandomBool();
-                if (!randBool)
+                bool movesHorizontally = GenRandomBool();
+                bool movesVertically = GenRandomBool();
+                if (!movesHorizontally)
                 {
-                    secRandBool = true;
+                    movesVertically = true;
                 }
                 int directionX = (int)Mathf.Pow(-1, Convert.ToInt32(GenRandomBool()));
                 int directionY = (int)Mathf.Pow(-1, Convert.ToInt32(GenRandomBool()));
                 Vector3 randomVelocity = new Vector3(0.0f, 0.0f, 0.0f);
 
-                if (randBool)
+                if (movesHorizontally)
                 {
                     randomVelocity.x = movement_speed * directionX;
 
                 }
-                if (secRandBool)
+                if (movesVertically)
                 {
                     randomVelocity.y = movement_speed * directionY;
                 }
-                if (randBool && secRandBool)
+                if (movesHorizontally && movesVertically)
                 {
                     randomVelocity = new Vector3(directionX * movement_speed*Mathf.Cos(45*Mathf.Deg2Rad), directionY * movement_speed* Mathf.Sin(45 * Mathf.Deg2Rad), 0);
                 }
-                if (randBool || secRandBool)
+                if (movesHorizontally || movesVertically)
                 {
                     rb.velocity = randomVelocity;
                 }
