@@ -94,12 +94,12 @@ public class GelMovement : EnemyMovement
 
     public override IEnumerator ChangeDirection() {
         while (true) {
-            float direction = GenRandomFloat();
+            float draw = GenRandomFloat();
             delayTimeForMovement = UnityEngine.Random.Range(minTimeDelay, maxTimeDelay);
             // Int Range excludes its upper bound, so the +1 makes maxBlocks reachable: 1 to 5
             // cells by default.
             blocksToMove = UnityEngine.Random.Range(minBlocks, maxBlocks + 1);
-            Vector3 newDirection = ChooseDirection(direction);
+            Vector3 newDirection = ChooseDirection(draw);
 
             // A zero vector means every neighbour is blocked or the draw matched no weight, and
             // the loop retries on the next frame.
@@ -128,7 +128,7 @@ public class GelMovement : EnemyMovement
         }
     }
 
-    private Vector3 ChooseDirection(float direction) {
+    private Vector3 ChooseDirection(float draw) {
         ResetProbabilities();
         List<Vector3> remainingDirections = new List<Vector3>();
         float sumOfProbabilities = 0f;
@@ -143,7 +143,7 @@ public class GelMovement : EnemyMovement
             } else {
                 // The weights of blocked directions are pooled so they can be shared among the
                 // free ones.
-                sumOfProbabilities += DirectionCurrentlyFacing(currentVector);
+                sumOfProbabilities += WeightOfDirection(currentVector);
             }
         }
 
@@ -158,23 +158,23 @@ public class GelMovement : EnemyMovement
             // weights, each step taking its share of what is still unassigned. Say forward (0.75)
             // is blocked and left 0.12, backward 0.01 and right 0.12 are free. The offsets are
             // 0.36, 0.03 and 0.36, giving 0.48, 0.04 and 0.48.
-            float temp = (sumOfProbabilities + probabilitySum) * DirectionCurrentlyFacing(remainingDirections[i]);
-            float secondTemp = 0f;
+            float offset = (sumOfProbabilities + probabilitySum) * WeightOfDirection(remainingDirections[i]);
+            float remainingWeight = 0f;
 
             for (int j = i; j < remainingDirections.Count; j++) {
-                secondTemp += DirectionCurrentlyFacing(remainingDirections[j]);
+                remainingWeight += WeightOfDirection(remainingDirections[j]);
             }
             
-            temp /= secondTemp;
+            offset /= remainingWeight;
 
-            probabilityOffsets.Add(temp);
+            probabilityOffsets.Add(offset);
             probabilitySum -= probabilityOffsets[i];
         }
         
         // The adjusted weights are stored in the travel fields, which DetermineDirection reads
-        // through DirectionCurrentlyFacing, so this must run before the draw.
+        // through WeightOfDirection, so this must run before the draw.
         SetNewProbabilities(probabilityOffsets, remainingDirections);
-        return DetermineDirection(direction, remainingDirections);
+        return DetermineDirection(draw, remainingDirections);
     }
 
     private IEnumerator DelayedMovement() {
@@ -202,11 +202,11 @@ public class GelMovement : EnemyMovement
         blocksTravelled = 0;
     }
 
-    private Vector3 DetermineDirection(float direction, List<Vector3> remainingDirections) {
+    private Vector3 DetermineDirection(float draw, List<Vector3> remainingDirections) {
         List<Tuple<float, Vector3>> sortedProbabilities = new List<Tuple<float, Vector3>> ();
         
         for (int i = 0; i < remainingDirections.Count; i++) {
-            Tuple<float, Vector3> curTuple = new Tuple<float, Vector3>(DirectionCurrentlyFacing(remainingDirections[i]), remainingDirections[i]);
+            Tuple<float, Vector3> curTuple = new Tuple<float, Vector3>(WeightOfDirection(remainingDirections[i]), remainingDirections[i]);
             sortedProbabilities.Add(curTuple);
         }
         
@@ -218,7 +218,7 @@ public class GelMovement : EnemyMovement
         float currentlyChecked = 0f;
         for (int i = 0; i < sortedProbabilities.Count; i++) {
             currentlyChecked += sortedProbabilities[i].Item1;
-            if (direction < currentlyChecked) {
+            if (draw < currentlyChecked) {
                 return sortedProbabilities[i].Item2;
             }
         }
@@ -246,17 +246,17 @@ public class GelMovement : EnemyMovement
         }
     }
 
-    private float DirectionCurrentlyFacing(Vector3 tempVec) {
+    private float WeightOfDirection(Vector3 candidate) {
         // Rotating forward by -90 degrees about Z gives its right-hand side, which maps to
         // travelRight, and any vector left over counts as the left side. Vector3 == compares
         // approximately, so small float error from the rotation still matches.
-        Vector3 leftVec = Quaternion.AngleAxis(-90, Vector3.forward) * forwardVector;
+        Vector3 rightVec = Quaternion.AngleAxis(-90, Vector3.forward) * forwardVector;
 
-        if (tempVec == forwardVector) {
+        if (candidate == forwardVector) {
             return travelForward;
-        } else if (tempVec == leftVec){
+        } else if (candidate == rightVec){
             return travelRight;
-        } else if (tempVec == -forwardVector) {
+        } else if (candidate == -forwardVector) {
             return travelBackwards;
         } else {
             return travelLeft;
@@ -265,7 +265,7 @@ public class GelMovement : EnemyMovement
 
     private void SetNewProbabilities(List<float> probabilityOffsets, List <Vector3> remainingDirections) {
         // Adds each offset to the weight of the matching relative direction, using the same
-        // rotations as DirectionCurrentlyFacing.
+        // rotations as WeightOfDirection.
         for (int i = 0; i < remainingDirections.Count; i++) {
             if (remainingDirections[i] == forwardVector) {
                 travelForward += probabilityOffsets[i];
