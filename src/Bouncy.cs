@@ -19,23 +19,23 @@ public class Bouncy : MonoBehaviour {
 
     // Function that occurs whenever the bumper collides with another object
     void OnCollisionEnter(Collision collision) {
-        var orb = collision.gameObject.GetComponent<Rigidbody>();
+        var body = collision.gameObject.GetComponent<Rigidbody>();
         var character = collision.gameObject.GetComponent<HasHealth>();
-        if (orb != null && character != null && collision.gameObject.tag != "wall") {
+        if (body != null && character != null && collision.gameObject.tag != "wall") {
             StartCoroutine(Animate());
             collision.gameObject.transform.position = transform.position + ray;
-            orb.velocity = Vector3.zero;
+            body.velocity = Vector3.zero;
             if (character.bounceCoroutine.Item1 != null && character.bounceCoroutine.Item2 != null) {
                 character.bounceCoroutine.Item2.StopCoroutine(character.bounceCoroutine.Item1);
             }
-            character.bounceCoroutine.Item1 = PushOverTime(0.2f, orb);
+            character.bounceCoroutine.Item1 = PushOverTime(0.2f, body);
             character.bounceCoroutine.Item2 = this;
             if (collision.gameObject.GetComponent<EnemyMovement>() != null) {
                 collision.gameObject.GetComponent<EnemyMovement>().enabled = false;
-                character.bounceCoroutine.Item1 = PushOverTime(0.2f, orb, true);
+                character.bounceCoroutine.Item1 = PushOverTime(0.2f, body, true);
             }
             character.bounced = true;
-            StartCoroutine(StopInfiniteBounce(character, orb));
+            StartCoroutine(StopInfiniteBounce(character, body));
             StartCoroutine(character.bounceCoroutine.Item1);
         }
     }

@@ -63,8 +63,8 @@ public class CoroutineUtilities
 
     // This helper function is useful to utilize throughout
     public static bool IsInRoom(Vector2 location) {
-        Vector2 orth_camera_size = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width / 2, Screen.height / 2));
-        if (location.x >= orth_camera_size.x + 6 || location.x <= orth_camera_size.x - 6f || location.y >= orth_camera_size.y + 2 || location.y <= orth_camera_size.y - 5) {
+        Vector2 camera_center = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width / 2, Screen.height / 2));
+        if (location.x >= camera_center.x + 6 || location.x <= camera_center.x - 6f || location.y >= camera_center.y + 2 || location.y <= camera_center.y - 5) {
             return false;
         } else {
             return true;

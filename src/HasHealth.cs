@@ -92,9 +92,9 @@ public class HasHealth : MonoBehaviour
                     StopAllCoroutines();
 
                     Sword[] playerSwords = FindObjectsOfType<Sword>();
-                    foreach (Sword swords in playerSwords)
+                    foreach (Sword sword in playerSwords)
                     {
-                        Destroy(swords.gameObject);
+                        Destroy(sword.gameObject);
                     }
                     Knockback(collision);
                     StartCoroutine(AlterHealth(0.5f));
@@ -117,9 +117,9 @@ public class HasHealth : MonoBehaviour
                         StopAllCoroutines();
 
                         Sword[] playerSwords = FindObjectsOfType<Sword>();
-                        foreach (Sword swords in playerSwords)
+                        foreach (Sword sword in playerSwords)
                         {
-                            Destroy(swords.gameObject);
+                            Destroy(sword.gameObject);
                         }
                         Knockback(other);
                         StartCoroutine(AlterHealth(0.5f));
@@ -237,11 +237,11 @@ public class HasHealth : MonoBehaviour
         float start_time = Time.time;
         while (Time.time - start_time < invincibility_time)
         {
-            Color temp = sr.color;
+            Color originalColor = sr.color;
             sr.color = new Color(255, 255, 255, 0.25f);
             yield return new WaitForSeconds(0.05f);
 
-            sr.color = temp;
+            sr.color = originalColor;
             yield return new WaitForSeconds(0.05f);
         }
         isInvincible = false;
@@ -289,9 +289,9 @@ public class HasHealth : MonoBehaviour
         }
     }
 
-    public void SetSpawnRoom(SpawnRoom keyRoom)
+    public void SetSpawnRoom(SpawnRoom room)
     {
-        spawnRoom = keyRoom;
+        spawnRoom = room;
     }
 
     private void Knockback(Collision collision)

@@ -23,7 +23,7 @@ public class IsPushable : MonoBehaviour {
     }
 
     private IEnumerator Push(GameObject hit) {
-        Vector3 initial_pos = hit.transform.position;
+        Vector3 initial_player_pos = hit.transform.position;
         Player.Direction initial_dir = Player.direction;
         float initial_time = Time.time;
 
@@ -34,7 +34,7 @@ public class IsPushable : MonoBehaviour {
             yield return null;
         }
 
-        if (Vector3.Distance(initial_pos, Player.location) <= 1 && Player.direction == initial_dir && !FindObjectOfType<Player>().transform.hasChanged) {
+        if (Vector3.Distance(initial_player_pos, Player.location) <= 1 && Player.direction == initial_dir && !FindObjectOfType<Player>().transform.hasChanged) {
             if (Player.direction == Player.Direction.North) {
                 Vector3 up = new Vector3(0, 1, 0);
                 if (!Physics.CheckBox(transform.position + up, transform.localScale / 4, Quaternion.identity, 15)) {

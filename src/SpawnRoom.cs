@@ -108,8 +108,8 @@ public class SpawnRoom : MonoBehaviour
                         {
                             enemyWithKey = clone;
                             //Spawn key here
-                            GameObject cl = Instantiate(item, clone.transform.position, Quaternion.identity, clone.transform);
-                            cl.GetComponent<BoxCollider>().enabled = false;
+                            GameObject key = Instantiate(item, clone.transform.position, Quaternion.identity, clone.transform);
+                            key.GetComponent<BoxCollider>().enabled = false;
                             setKey = true;
                         }
                     }

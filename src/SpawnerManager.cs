@@ -120,10 +120,10 @@ public class SpawnerManager : MonoBehaviour
     // So we have to loop around enemies, skipping ones that are null until we find one not null
     WallMasterMovement GetCurrentEnemy()
     {
-        int newIndex = (int)NfMod(previousEnemyIndex + 1, totalEnemies.Count); //Starts our search at the final positional index
+        int newIndex = (int)PositiveMod(previousEnemyIndex + 1, totalEnemies.Count); //Starts our search at the final positional index
         while (totalEnemies[newIndex] == null) // if current enemy is null, get another one
         {
-            newIndex = (int)NfMod(newIndex + 1, totalEnemies.Count);
+            newIndex = (int)PositiveMod(newIndex + 1, totalEnemies.Count);
         }
         return totalEnemies[newIndex];
     }
@@ -159,7 +159,7 @@ public class SpawnerManager : MonoBehaviour
     }
 
     // Wanted to use %, but negatives in C# are really odd, so used this instead
-    float NfMod(float a, float b) 
+    float PositiveMod(float a, float b) 
     { 
         return (a - (b * Mathf.Floor(a / b)));
     }

@@ -16,7 +16,7 @@ public class WallMasterMovement : EnemyMovement
     Sprite[] defaultSprites;
     Coroutine pinchingAnimation;
 
-    int currentLocation = 0;
+    int currentLocationIndex = 0;
     private bool canMove;
     private bool hasCaughtPlayer;
     private bool canGrab;
@@ -30,10 +30,10 @@ public class WallMasterMovement : EnemyMovement
     {
         while (true)
         {
-            if (currentLocation >= nextLocations.Count)
+            if (currentLocationIndex >= nextLocations.Count)
             {
                 hasBegunChasing = false;
-                currentLocation = 0;
+                currentLocationIndex = 0;
                 if(pinchingAnimation != null)
                 {
                     StopCoroutine(pinchingAnimation);
@@ -51,21 +51,21 @@ public class WallMasterMovement : EnemyMovement
                 hasFinishedMoving = true;
                 
             }
-            while (nextLocations.Count > 0 && transform.position != nextLocations[currentLocation] && canMove)
+            while (nextLocations.Count > 0 && transform.position != nextLocations[currentLocationIndex] && canMove)
             {
                 
-                this.gameObject.transform.position = Vector3.MoveTowards(transform.position, nextLocations[currentLocation], movement_speed * Time.deltaTime);
+                this.gameObject.transform.position = Vector3.MoveTowards(transform.position, nextLocations[currentLocationIndex], movement_speed * Time.deltaTime);
 
                 yield return null;
             }
 
             
 
-            if (nextLocations.Count > 0 && transform.position == nextLocations[currentLocation])
+            if (nextLocations.Count > 0 && transform.position == nextLocations[currentLocationIndex])
             {
                 hasBegunChasing = true;
                 canGrab = !canGrab;
-                currentLocation++;
+                currentLocationIndex++;
             }
 
             yield return null;
