@@ -34,7 +34,7 @@ public class Boomerang : Weapon {
         yield return new WaitForSeconds(0.1f);
         clone1 = Instantiate(prefab, location, rotation);
         float time = Vector3.Distance(location, destination) / velocity;
-        clone1.GetComponent<Weapon>().StartCoroutine(CoroutineUtilities.MoveObjectOverTime(clone1, location, destination, Vector3.Distance(location, destination)/velocity));
+        clone1.GetComponent<Weapon>().StartCoroutine(CoroutineUtilities.MoveObjectOverTime(clone1, location, destination, time));
         yield return new WaitForSeconds(0.25f);
         Player.player_control = true;
         yield return new WaitForSeconds(time / 2);
@@ -51,7 +51,7 @@ public class Boomerang : Weapon {
         clone1 = Instantiate(prefab, location, rotation);
         start_pos = location;
         float time = Vector3.Distance(location, destination) / velocity;
-        clone1.GetComponent<Weapon>().StartCoroutine(CoroutineUtilities.MoveObjectOverTime(clone1, location, destination, Vector3.Distance(location, destination)/velocity, true));
+        clone1.GetComponent<Weapon>().StartCoroutine(CoroutineUtilities.MoveObjectOverTime(clone1, location, destination, time, true));
         yield return new WaitForSeconds(time / 2);
         returned = true;
     }
