@@ -99,7 +99,6 @@ public class Bouncy : MonoBehaviour {
             yield break;
         }
         yield return new WaitForSeconds(3.0f);
-        StopCoroutine(hh.bounceCoroutine.Item1);
         if (rb != null) {
             rb.velocity = Vector3.zero;
         }
